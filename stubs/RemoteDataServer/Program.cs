@@ -10,6 +10,8 @@ using KNmParpmBD.ServiceReference;
 
 namespace RemoteDataServer
 {
+    // Mono sends a FaultException's own message only with this setting.
+    [ServiceBehavior(IncludeExceptionDetailInFaults = true)]
     public class Servicio : IRemoteDataService
     {
         private static readonly Dictionary<string, List<string>> tabla = new Dictionary<string, List<string>>();
