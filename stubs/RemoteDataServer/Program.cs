@@ -18,13 +18,18 @@ namespace RemoteDataServer
         private string usuario;
         private string empresa;
 
-        private List<string> Filas(string operacion, string ProviderName, object detalle = null)
+        private void Sesion(string operacion, object detalle = null)
         {
-            Console.WriteLine(operacion + " " + ProviderName + " " + detalle);
+            Console.WriteLine(operacion + " " + detalle);
             if (usuario == null)
             {
                 throw new FaultException("No hay una sesión abierta");
             }
+        }
+
+        private List<string> Filas(string operacion, string ProviderName, object detalle = null)
+        {
+            Sesion(operacion, ProviderName + " " + detalle);
             lock (tabla)
             {
                 if (!tabla.ContainsKey(ProviderName)) { tabla[ProviderName] = new List<string>(); }
@@ -53,13 +58,13 @@ namespace RemoteDataServer
 
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
-            Filas("AS_DataRequest", ProviderName);
+            Sesion("AS_DataRequest", ProviderName);
             return string.Join(",", Data);
         }
 
         public object AS_GetProviderNames()
         {
-            Filas("AS_GetProviderNames", "");
+            Sesion("AS_GetProviderNames");
             lock (tabla) { return string.Join(",", tabla.Where(p => p.Value.Count > 0).Select(p => p.Key)); }
         }
 
@@ -102,44 +107,44 @@ namespace RemoteDataServer
 
         public int Generic(object[] pDataIN, out object[] pDataOUT)
         {
-            Filas("Generic", "", string.Join(",", pDataIN));
+            Sesion("Generic", string.Join(",", pDataIN));
             pDataOUT = new object[] { usuario, empresa }.Concat(pDataIN).ToArray();
             return pDataIN.Length;
         }
 
         public DateTime BuscarFechaServidor()
         {
-            Filas("BuscarFechaServidor", "");
+            Sesion("BuscarFechaServidor");
             return DateTime.Now;
         }
 
         public void ActualizarSalidas(string pStCodProg)
         {
-            Filas("ActualizarSalidas", "", usuario + " " + pStCodProg);
+            Sesion("ActualizarSalidas", usuario + " " + pStCodProg);
         }
 
         public void BuscarPathProgramaArreglo(object[] pArrPrograma, string pStParams, string pStTipUsua, string pStCodUsua, out object[] pDataOUT)
         {
-            Filas("BuscarPathProgramaArreglo", "", string.Join(",", pArrPrograma));
+            Sesion("BuscarPathProgramaArreglo", string.Join(",", pArrPrograma));
             pDataOUT = pArrPrograma.Select(p => (object)("programas/" + p + ".exe")).ToArray();
         }
 
         public int GenerarRMT(object[] pDataIN)
         {
-            Filas("GenerarRMT", "", string.Join(",", pDataIN));
+            Sesion("GenerarRMT", string.Join(",", pDataIN));
             return pDataIN.Length;
         }
 
         public void AsignaEmpresa(object[] pDataIN)
         {
-            Filas("AsignaEmpresa", "", pDataIN[0]);
+            Sesion("AsignaEmpresa", pDataIN[0]);
             empresa = (string)pDataIN[0];
         }
 
         public int EjecutarSQL(object[] pDataIN, out object[] pDataOUT, out string pStError)
         {
             string sql = (string)pDataIN[0];
-            Filas("EjecutarSQL", "", sql);
+            Sesion("EjecutarSQL", sql);
             if (string.IsNullOrEmpty(sql))
             {
                 pDataOUT = new object[0];

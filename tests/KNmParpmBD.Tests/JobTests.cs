@@ -139,7 +139,7 @@ namespace KNmParpmBD.Tests
             Console.SetOut(salida);
             try { cliente.ActualizarSalidas("PRG01"); }
             finally { Console.SetOut(consola); }
-            Assert.Contains("ActualizarSalidas  ana PRG01", salida.ToString());
+            Assert.Contains("ActualizarSalidas ana PRG01", salida.ToString());
         }
 
         [Fact]
