@@ -33,8 +33,8 @@ namespace KNmParpmBD
         {
             Set_Appserver(g_valueA, g_valueB);
             // ProgramLogin swallows communication and timeout errors and returns 0, so a reconnect
-            // that cannot reach the server is not reported here. The retried call that follows is
-            // what surfaces the error.
+            // that cannot reach the server is not reported here. The retried call that follows, or
+            // the timeout reported after it, is what surfaces the error.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
@@ -54,15 +54,15 @@ namespace KNmParpmBD
         }
 
         /// <summary>
-        /// On a communication or timeout error this reconnects and sends the same updates once
-        /// more. Only that single retry happens; an exception from it leaves this method
-        /// unconverted.
+        /// On a communication error this reconnects and sends the same updates once more. Only that
+        /// single retry happens; an exception from it leaves this method unconverted. On a timeout
+        /// the updates may have been applied, so it reconnects and reports the timeout without
+        /// sending them again.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             object res;
             object res1;
-            object res2;
 
             try
             {
@@ -82,12 +82,10 @@ namespace KNmParpmBD
                 if (res1 == null) { return System.DBNull.Value; }
                 return res1;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                res2 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res2 == null) { return System.DBNull.Value; }
-                return res2;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -452,9 +450,9 @@ namespace KNmParpmBD
         }
 
         /// <summary>
-        /// Communication and timeout errors reconnect and run the statement one more time, so it
-        /// may run twice if the first attempt reached the server. The retry's own errors are not
-        /// converted.
+        /// Communication errors reconnect and run the statement one more time. The retry's own
+        /// errors are not converted. On a timeout the statement may have run, so it reconnects and
+        /// reports the timeout without running it again.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -462,8 +460,6 @@ namespace KNmParpmBD
             int liResultado;
             object[] loData2;
             int liResultado2;
-            object[] loData3;
-            int liResultado3;
             try
             {
                 loData = (object[])pDataIN;
@@ -483,13 +479,10 @@ namespace KNmParpmBD
                 pDataOUT = loData2;
                 return liResultado2;
             }
-            catch (TimeoutException)
+            catch (TimeoutException ex)
             {
                 InicializaServer();
-                loData3 = (object[])pDataIN;
-                liResultado3 = com.EjecutarSQL(loData3, out loData2, out pStError);
-                pDataOUT = loData2;
-                return liResultado3;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -1,5 +1,9 @@
 using System;
+using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
+using System.Threading;
 using Xunit;
 
 namespace KNmParpmBD.Tests
@@ -13,22 +17,48 @@ namespace KNmParpmBD.Tests
     {
         private const string Inactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
+        /// <summary>
+        /// The server's console, so slow that the reply to a call comes after a short channel timeout.
+        /// </summary>
+        private sealed class ConsolaLenta : StringWriter
+        {
+            public override void WriteLine(string value)
+            {
+                Thread.Sleep(500);
+                base.WriteLine(value);
+            }
+        }
+
+        private static void TiempoCorto(KNmParpm cliente)
+        {
+            var canal = (IContextChannel)typeof(KNmParpm).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cliente);
+            canal.OperationTimeout = TimeSpan.FromMilliseconds(200);
+        }
+
         [Fact]
-        public void CallsThatRetryOnTimeout_ReconnectAndReplayTheLogin()
+        public void Timeouts_ReopenTheChannelAndReplayTheLogin_SendingOnlyReadsAgain()
         {
             using (var servidor = new Servidor())
             using (var cliente = servidor.Cliente("ana"))
             {
                 object loDataOut;
                 string lsError;
-                servidor.Reiniciar();
-                Assert.Equal(0, cliente.EjecutarSQL(new object[] { "select 1" }, out loDataOut, out lsError));
-                Assert.Equal(new object[] { "select 1", 0 }, loDataOut);
-
                 int errores;
                 object owner = null;
-                servidor.Reiniciar();
-                Assert.Equal(DBNull.Value, cliente.AS_ApplyUpdates("reconexion", "fila", 0, out errores, ref owner));
+                var salida = new ConsolaLenta();
+                var consola = Console.Out;
+                Console.SetOut(salida);
+                try
+                {
+                    // A statement or an update that reached the server is not sent a second time.
+                    TiempoCorto(cliente);
+                    Assert.EndsWith(Inactividad, Assert.Throws<COMException>(() => cliente.EjecutarSQL(new object[] { "insert 1" }, out loDataOut, out lsError)).Message);
+                    Assert.Single(salida.ToString().Split('\n'), l => l.StartsWith("EjecutarSQL insert 1"));
+                    TiempoCorto(cliente);
+                    Assert.EndsWith(Inactividad, Assert.Throws<COMException>(() => cliente.AS_ApplyUpdates("reconexion", "fila", 0, out errores, ref owner)).Message);
+                }
+                finally { Console.SetOut(consola); }
+                Assert.Equal(0, cliente.EjecutarSQL(new object[] { "select 1" }, out loDataOut, out lsError));
 
                 int recs;
                 object param = new object[] { "x" };
