@@ -49,6 +49,7 @@ namespace KNmParpmBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null) { ((IClientChannel)com).Abort(); }
             var factory = new ServiceWrapper<IRemoteDataService>(valueA, valueB);
             com = factory.Channel;
         }
