@@ -17,8 +17,8 @@ namespace KNmParpmBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         public KNmParpm()
         {
@@ -31,7 +31,7 @@ namespace KNmParpmBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             // ProgramLogin swallows communication and timeout errors and returns 0, so a reconnect
             // that cannot reach the server is not reported here. The retried call that follows, or
             // the timeout reported after it, is what surfaces the error.
@@ -45,12 +45,12 @@ namespace KNmParpmBD
         /// Stores both values so InicializaServer can open a new channel with the same arguments
         /// after a broken connection.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null) { ((IClientChannel)com).Abort(); }
-            var factory = new ServiceWrapper<IRemoteDataService>(valueA, valueB);
+            var factory = new ServiceWrapper<IRemoteDataService>(host, port);
             com = factory.Channel;
         }
 
