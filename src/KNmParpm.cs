@@ -503,10 +503,10 @@ namespace KNmParpmBD
 
             if (com != null)
             {
-                if (((System.ServiceModel.IClientChannel)(com)).State == System.ServiceModel.CommunicationState.Faulted)
-                    ((System.ServiceModel.IClientChannel)(com)).Abort();
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
+                    ((IClientChannel)com).Abort();
                 else
-                    ((System.ServiceModel.IClientChannel)(com)).Close();
+                    ((IClientChannel)com).Close();
             }
 
 
