@@ -110,7 +110,7 @@ namespace KNmParpmBD
             {
                 Params = "";
             }
-            if (Params is object[] && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 loData = (object[])Params;
             }
