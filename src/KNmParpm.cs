@@ -63,7 +63,6 @@ namespace KNmParpmBD
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
             object res;
-            object res1;
 
             try
             {
@@ -79,9 +78,9 @@ namespace KNmParpmBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                res1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (res1 == null) { return System.DBNull.Value; }
-                return res1;
+                res = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (res == null) { return System.DBNull.Value; }
+                return res;
             }
             catch (TimeoutException ex)
             {
@@ -119,8 +118,6 @@ namespace KNmParpmBD
                 loData = new object[] { Params };
             }
             object res;
-            object res1;
-            object res2;
             try
             {
                 res = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref loData, ref OwnerData);
@@ -136,16 +133,16 @@ namespace KNmParpmBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                res1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref loData, ref OwnerData);
+                res = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref loData, ref OwnerData);
                 Params = "";
-                return res1;
+                return res;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                res2 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref loData, ref OwnerData);
+                res = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref loData, ref OwnerData);
                 Params = "";
-                return res2;
+                return res;
             }
             catch (Exception e)
             {
@@ -401,11 +398,7 @@ namespace KNmParpmBD
             try
             {
                 object[] loData = (object[])pDataIN;
-
-                int liResultado;
-                liResultado = com.GenerarRMT(loData);
-
-                return liResultado;
+                return com.GenerarRMT(loData);
             }
             catch (FaultException ex)
             {
@@ -460,7 +453,6 @@ namespace KNmParpmBD
             object[] loData;
             int liResultado;
             object[] loData2;
-            int liResultado2;
             try
             {
                 loData = (object[])pDataIN;
@@ -476,9 +468,9 @@ namespace KNmParpmBD
             {
                 InicializaServer();
                 loData = (object[])pDataIN;
-                liResultado2 = com.EjecutarSQL(loData, out loData2, out pStError);
+                liResultado = com.EjecutarSQL(loData, out loData2, out pStError);
                 pDataOUT = loData2;
-                return liResultado2;
+                return liResultado;
             }
             catch (TimeoutException ex)
             {
