@@ -6,14 +6,14 @@ using Xunit;
 namespace KNmParpmBD.Tests
 {
     /// <summary>
-    /// One test per job, through KNmParpm as the COM client uses it.
+    /// One test per operation, through KNmParpm as the COM client uses it.
     /// </summary>
-    public class JobTests : IClassFixture<Servidor>, IDisposable
+    public class OperationTests : IClassFixture<Servidor>, IDisposable
     {
         private readonly Servidor servidor;
         private readonly KNmParpm cliente;
 
-        public JobTests(Servidor servidor)
+        public OperationTests(Servidor servidor)
         {
             this.servidor = servidor;
             cliente = servidor.Cliente("ana");
